@@ -236,7 +236,7 @@ public class EnemySys : MonoBehaviour {
 			}
 			if (enemys [i].priority + enemys [i].moveStrategy.priority > atkTarget.priority + atkTarget.moveStrategy.priority) {
 				atkTarget = enemys [i];
-			} else if (enemys [i].priority == atkTarget.priority) {
+			} else if (enemys [i].priority + enemys [i].moveStrategy.priority == atkTarget.priority + atkTarget.moveStrategy.priority) {
 				//优先级相等比y坐标
 				if (enemys [i].transform.position.y < atkTarget.transform.position.y) {
 					atkTarget = enemys [i];
