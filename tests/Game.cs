@@ -59,6 +59,10 @@ public static class Game
         List<Enemy> enemys = Get<List<Enemy>>(EnemySys.instance, "enemys");
         Enemy e = enemys[enemys.Count - 1];
         e.transform.position = new Vector3(x, y, 0);
+        foreach (Image icon in e.img_shapes)
+        {
+            icon.gameObject.SetActive(false);
+        }
         e.Init(hp, type, e.gameleveldata, e.priority);
         return e;
     }
