@@ -15,7 +15,6 @@ namespace UnityEngine
             // Only prefabs from Resources.Load are copied: their builder makes a fresh hierarchy.
             GameObject prefab = original as GameObject;
             GameObject go = Engine.Build(prefab.builder);
-            go.name = prefab.name;
             go.transform.SetParent(parent, false);
             Engine.Activate(go);
             return go as T;
