@@ -107,16 +107,19 @@ namespace UnityEngine
                     objects.Remove(go);
                 }
             }
-            routines.RemoveAll(r => r.owner.gameObject.destroyed);
             Action build = scenes[pendingScene];
             pendingScene = null;
             int first = objects.Count;
             building = true;
             build();
             building = false;
+            // Activate wakes children with their root, so each scene object is woken once.
             foreach (GameObject go in objects.GetRange(first, objects.Count - first))
             {
-                Activate(go);
+                if (go.transform.parent == null)
+                {
+                    Activate(go);
+                }
             }
         }
 
