@@ -176,7 +176,7 @@ public static class Scenes
     }
 
     // Sets a serialized private field, as the engine does when it loads a scene.
-    private static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }

@@ -144,7 +144,7 @@ public class RuleTests
         var seen = new List<int>();
         for (int i = 0; i < 5; i++)
         {
-            Game.Set(sys, "stepT", 1000f);
+            Scenes.Set(sys, "stepT", 1000f);
             foreach (Enemy e in Game.Active<Enemy>())
             {
                 e.Dead();
