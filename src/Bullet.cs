@@ -134,11 +134,11 @@ public class Bullet : MonoBehaviour
                 }
 
                 // One-time switch at the end of the shrink: the trail is turned on, and the
-                // collider is enabled only for projectiles not configured to home.
+                // collider is enabled only for projectiles that are not homing.
                 if (!dropComplete)
                 {
                     dropComplete = true;
-                    GetComponent<BoxCollider2D>().enabled = !bulletData.zhuizong;
+                    GetComponent<BoxCollider2D>().enabled = !zhuizong;
                     line.enabled = true;
                 }
                 // t counts from deployment, so an unfinished projectile is removed after 5 s.

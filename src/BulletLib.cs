@@ -142,9 +142,8 @@ public class BulletLib : MonoBehaviour,
             return;
         }
 
-        // The counter is decremented even if this drag never entered the pad; the clamp keeps it
-        // at zero or above.
-        inplatformcount = Mathf.Clamp(inplatformcount - 1, 0, 5);
+        // Only a drag still over the pad leaves the count.
+        inplatformcount = Mathf.Clamp(inplatformcount - (isIn ? 1 : 0), 0, 5);
 
         if (eventData.pointerCurrentRaycast.gameObject == null)
         {

@@ -48,7 +48,7 @@ public class EnemySys : MonoBehaviour {
 			enemysCount.Add (i, 0);
 		}
 		curStep = 0;
-		curStepDuration = UnityEngine.Random.Range ( gd.step1Data.duration[0],gd.step1Data.duration [0]);
+		curStepDuration = UnityEngine.Random.Range ( gd.step1Data.duration[0],gd.step1Data.duration [1]);
 		createEnemyInterval = UnityEngine.Random.Range ( gd.step1Data.createInterval[0],gd.step1Data.createInterval [1]);
 		GameScene.instance.text_tip.text = "第一阶段";
 
@@ -69,7 +69,7 @@ public class EnemySys : MonoBehaviour {
 					//持续时间已经达到一定时间，改变状态
 					stepT = 0;
 					curStep = 2;
-					curStepDuration = UnityEngine.Random.Range ( gd.step2Data.duration[0],gd.step2Data.duration [0]);
+					curStepDuration = UnityEngine.Random.Range ( gd.step2Data.duration[0],gd.step2Data.duration [1]);
 				}
 				break;
 			case 2:
@@ -78,7 +78,7 @@ public class EnemySys : MonoBehaviour {
 				if (stepT > curStepDuration) {
 					stepT = 0;
 					curStep = 3;
-					curStepDuration = UnityEngine.Random.Range ( gd.step3Data.duration[0],gd.step3Data.duration [0]);
+					curStepDuration = UnityEngine.Random.Range ( gd.step3Data.duration[0],gd.step3Data.duration [1]);
 				}
 				break;
 			case 3:
@@ -87,7 +87,7 @@ public class EnemySys : MonoBehaviour {
 					if (enemys.Count == 0) {
 						stepT = 0;
 						curStep = 4;
-						curStepDuration = UnityEngine.Random.Range ( gd.step4Data.duration[0],gd.step4Data.duration [0]);
+						curStepDuration = UnityEngine.Random.Range ( gd.step4Data.duration[0],gd.step4Data.duration [1]);
 					}
 
 				} else {
@@ -100,7 +100,7 @@ public class EnemySys : MonoBehaviour {
 					if (enemys.Count == 0) {
 						stepT = 0;
 						curStep = 3;
-						curStepDuration = UnityEngine.Random.Range ( gd.step3Data.duration[0],gd.step3Data.duration [0]);
+						curStepDuration = UnityEngine.Random.Range ( gd.step3Data.duration[0],gd.step3Data.duration [1]);
 					}
 
 				} else {

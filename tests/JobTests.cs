@@ -114,6 +114,11 @@ public class JobTests
         Assert.True(homed.isDead);
         Assert.Equal(40, def.score);
         Assert.Empty(Game.Active<Bullet>());
+        // With no target at the drop, a homing missile flies straight and hits by contact.
+        Game.Launch(3, 2);
+        Enemy ahead = Game.Enemy(1, new[] { 1, 1, 1 }, 2, 2);
+        Engine.Run(3);
+        Assert.True(ahead.isDead);
     }
 
     [Fact]
