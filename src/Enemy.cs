@@ -137,24 +137,23 @@ public class Enemy : MonoBehaviour
         Bullet bullet = other.GetComponent<Bullet>();
         if (bullet != null)
         {
-            int val = 0;
+            int hpBefore = 0;
 
-            int val2 = 0;
-            int val3 = 0;
-            // val sums the hit points before the hit and val2 sums them after; the projectile's
-            // atk array must be at least as long as hp.
+            int hpAfter = 0;
+            int typeHpBefore = 0;
+            // The projectile's atk array must be at least as long as hp.
             for (int i = 0; i < hp.Length; i++)
             {
-                val += hp[i];
+                hpBefore += hp[i];
 
-                val3 = hp[i];
+                typeHpBefore = hp[i];
                 // Clamped to 0..99; for example, hp 2 hit by atk 3 becomes 0.
                 hp[i] = Mathf.Clamp(hp[i] - bullet.bulletData.atk[i], 0, 99);
 
-                val2 += hp[i];
+                hpAfter += hp[i];
 
                 // Per hit, only the first visible icon of each damaged type is hidden.
-                if (val3 > 0 && bullet.bulletData.atk[i] > 0)
+                if (typeHpBefore > 0 && bullet.bulletData.atk[i] > 0)
                 {
                     foreach (Image item in dic_shapes[i])
                     {
@@ -169,9 +168,9 @@ public class Enemy : MonoBehaviour
 
             // Damage landed when the sum fell, or when it was already zero; a zero total after the
             // hit kills the enemy.
-            if (val <= 0 || val2 < val)
+            if (hpBefore <= 0 || hpAfter < hpBefore)
             {
-                if (val2 <= 0)
+                if (hpAfter <= 0)
                 {
                     Dead();
                 }
