@@ -127,10 +127,10 @@ public class EnemySys : MonoBehaviour {
 	private void CreateEnemyGroup(StepData data){
 		int count = UnityEngine.Random.Range ( data.enemyCount[0], data.enemyCount[1]+1);
 		int n = 0;
-		int idnex = 0;
+		int tries = 0;
 		//生成必定数量且有限制的
-		while (n < count && idnex < 10) {
-			idnex ++;
+		while (n < count && tries < 10) {
+			tries ++;
 			//随机一种怪出来
 			int rate =  UnityEngine.Random.Range(0,100);
 			int type;
@@ -207,7 +207,7 @@ public class EnemySys : MonoBehaviour {
 	}
 
 	//获取一个场景内随机位置
-	public Vector3 GetRandomePos(){
+	public Vector3 GetRandomPos(){
 		float x = UnityEngine.Random.Range(bottomLeft.position.x, topRight.position.x);
 		float y = UnityEngine.Random.Range(bottomLeft.position.y, topRight.position.y);
 		return new Vector3(x,y);

@@ -35,7 +35,7 @@ public class GameScene : MonoBehaviour {
 		instance = this;
 		PrefabPool.Clear ();
 		Time.timeScale = 1;
-		IgnorTheCollision ();
+		IgnoreTheCollision ();
 		tipColor = text_tip.color;
 		useShape = PlayerPrefs.GetInt ("useshape", -1);
 		defSys.CreateLib ();
@@ -162,7 +162,7 @@ public class GameScene : MonoBehaviour {
 		Application.Quit ();
 	}
 
-	private void IgnorTheCollision(){
+	private void IgnoreTheCollision(){
 		int a = 256;
 		Physics2D.IgnoreLayerCollision (8, 8);
 		Physics2D.IgnoreLayerCollision (8, 9);

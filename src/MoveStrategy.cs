@@ -42,7 +42,7 @@ public class MoveStrategy2 : MoveStrategy{
 	public MoveStrategy2(Enemy enemy): base(enemy){
 		
 		startPos = enemy.transform.position;
-		endPos = EnemySys.instance.GetRandomePos();
+		endPos = EnemySys.instance.GetRandomPos();
 		speed = enemy.gameleveldata.enemy2Speed [0] / 100f;
 		duration = Vector3.Distance (startPos, endPos) / speed;
 		atkRate = enemy.gameleveldata.enemy2Speed [3];
@@ -56,7 +56,7 @@ public class MoveStrategy2 : MoveStrategy{
 				enemy.transform.position = Vector3.Lerp (startPos, endPos, CurveMgr.instance.fade.Evaluate(t));
 			} else {
 				startPos = enemy.transform.position;
-				endPos = EnemySys.instance.GetRandomePos();
+				endPos = EnemySys.instance.GetRandomPos();
 				duration = Vector3.Distance (startPos, endPos) / speed;
 				t = 0;
 				if (UnityEngine.Random.Range (0, 100) < atkRate) {

@@ -20,14 +20,14 @@ public class PrefabPool : MonoBehaviour {
 				return go;
 			}
 		}
-		GameObject goo = Resources.Load<GameObject> ("Prefab/" + goName);
-		if (goo == null) {
+		GameObject prefab = Resources.Load<GameObject> ("Prefab/" + goName);
+		if (prefab == null) {
 			print ("！不存在 ： " + goName);
 		}
-		GameObject temp = Instantiate( goo , parent);
-		gos [goName].Add (temp);
-		temp.transform.position = pos;
-		return temp;
+		GameObject copy = Instantiate( prefab , parent);
+		gos [goName].Add (copy);
+		copy.transform.position = pos;
+		return copy;
 	}
 
 	public static void Remove(GameObject go){
