@@ -100,8 +100,7 @@ public class Bullet : MonoBehaviour
                     // rotation plus the 90° X tilt sets the facing used by the local-y Translate.
                     if (Vector3.Distance(transform.position, target.transform.position) > 0.5f)
                     {
-                        Quaternion rotation = Quaternion.LookRotation(target.transform.position - transform.position, Vector3.forward);
-                        transform.rotation = rotation;
+                        transform.rotation = Quaternion.LookRotation(target.transform.position - transform.position, Vector3.forward);
                         transform.Rotate(90, 0, 0);
 
                         transform.Translate(0, bulletData.spd * Time.deltaTime, 0);

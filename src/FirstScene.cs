@@ -7,6 +7,6 @@ public class FirstScene : MonoBehaviour {
 	void Start () {
 		ProfileMgr.instance.GetWinScore ();
 		Application.targetFrameRate = 30;
-		AsyncOperation op = SceneManager.LoadSceneAsync ("StartMenu");
+		SceneManager.LoadSceneAsync ("StartMenu");
 	}
 }

@@ -163,7 +163,6 @@ public class GameScene : MonoBehaviour {
 	}
 
 	private void IgnoreTheCollision(){
-		int a = 256;
 		Physics2D.IgnoreLayerCollision (8, 8);
 		Physics2D.IgnoreLayerCollision (8, 9);
 		Physics2D.IgnoreLayerCollision (10, 11);

@@ -11,9 +11,8 @@ public class LangMgr {
 		dic = new Dictionary<string, string> ();
 		TextAsset ta = Resources.Load<TextAsset> ("File/Lang");
 		JsonData jd = JsonMapper.ToObject (ta.text);
-		System.Collections.IDictionary s =jd;
-		foreach (var key in s.Keys) {
-			dic.Add (key.ToString (), s [key].ToString ());
+		foreach (string key in jd.Keys) {
+			dic.Add (key, jd [key].ToString ());
 		}
 	}
 
