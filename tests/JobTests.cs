@@ -1,4 +1,4 @@
-// One short test for each job in shared/JOBS.md, started the way the host starts it.
+// One short test for each thing the game does, started the way the host starts it.
 using System;
 using System.Collections;
 using DG.Tweening;
